@@ -44,7 +44,7 @@ public class ToppenClient : IToppenClient
                 Resource = SendSmsPath,
                 Method = Method.Post,
                 Timeout = (int)TimeSpan.FromSeconds(10).TotalMilliseconds
-            }.AddJsonBody(body, "application/json");
+            }.AddJsonBody(body);
 
             return client.Execute(request, _logger);
         }
@@ -83,7 +83,7 @@ public class ToppenClient : IToppenClient
                 Resource = VerifyCodePath,
                 Method = Method.Post,
                 Timeout = (int)TimeSpan.FromSeconds(10).TotalMilliseconds
-            }.AddJsonBody(body, "application/json");
+            }.AddJsonBody(body);
 
             return client.Execute(request, _logger);
         }
